@@ -122,8 +122,8 @@ namespace Lzard_TBX_NET40
 			this.txbCompareLog.Text += Strings.StrDup(67, "-");
 			int num = 0;
 			do {
-				Protocol.BufferHelper.CopyBlock(ref buf1, 16 + num * 16, 16, ref array, 0);
-				Protocol.BufferHelper.CopyBlock(ref buf2, 16 + num * 16, 16, ref array2, 0);
+				Protocol.BufferHelper.CopyBytes(ref buf1, 16 + num * 16, 16, ref array, 0);
+				Protocol.BufferHelper.CopyBytes(ref buf2, 16 + num * 16, 16, ref array2, 0);
 				bool same = Protocol.BufferHelper.BlocksEqual(ref array, 0, 16, ref array2, 0);
 				str = Conversions.ToString(Operators.AddObject(Operators.AddObject(
 					Protocol.BufferHelper.ToText(ref array, 16) + " : " +
@@ -265,7 +265,7 @@ namespace Lzard_TBX_NET40
 						Strings.Mid(Conversions.ToString(num) + Strings.Space(4), 1, 4) +
 						Strings.Mid(array[num] + Strings.Space(80), 1, 80) + text3,
 						Interaction.IIf(Strings.Mid(text3, 1, 6) == "IMGSTS", " <<", " , ")),
-						StringDecoder.StringTable.Decode(104468)));
+						StringDecoder.StringTable.Get(104468)));
 					this.TxbUARTLog.Text += text4;
 					streamWriter.Write(text4);
 					num++;

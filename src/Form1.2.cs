@@ -24,7 +24,7 @@ namespace Lzard_TBX_NET40
             {
                 // The handler is detached from the old label before the new one is attached, so
                 // replacing the label never leaves a doubled or stale Click subscription.
-                global::System.EventHandler obj = new global::System.EventHandler(OnSpareClick);
+                global::System.EventHandler obj = new global::System.EventHandler(OnQueryLabelClick);
                 if (queryLabel != null)
                 {
                     queryLabel.Click -= obj;

@@ -5,6 +5,7 @@ namespace Lzard_TBX_NET40 {
     using System.Windows.Forms;
     using Microsoft.VisualBasic;
     using Microsoft.VisualBasic.CompilerServices;
+    using FirmwareFiles;
 
     public partial class Form1 : Form
     {

@@ -185,7 +185,7 @@ namespace Lzard_TBX_NET40
                 return;
             }
 
-            Protocol.BufferHelper.tbSetLongTimeout(1);
+            Protocol.BufferHelper.Prepare(1);
 
             Buf[0] = 0x40;
             Buf[1] = 0x55;
@@ -275,7 +275,7 @@ namespace Lzard_TBX_NET40
 
             // ********* FILE ANALYZE ****************
             string errorText = "";
-            string headerTag = FileValidation.FileBytesReader.GetHeader(Filename, ref errorText);
+            string headerTag = FileValidation.FileBytesReader.ReadHeaderId(Filename, ref errorText);
             if (!string.IsNullOrEmpty(errorText))
             {
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90166) + errorText, MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90200));
@@ -286,7 +286,7 @@ namespace Lzard_TBX_NET40
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90234), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90344));
                 return;
             }
-            string versionTag = FileValidation.FileBytesReader.GetVersion(headerTag, Filename, ref errorText);
+            string versionTag = FileValidation.FileBytesReader.ReadVariant(headerTag, Filename, ref errorText);
             if (!string.IsNullOrEmpty(errorText))
             {
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90360) + errorText, MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90394));
@@ -297,24 +297,24 @@ namespace Lzard_TBX_NET40
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90430), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90540));
                 return;
             }
-            string keyTag = FileValidation.FileBytesReader.GetKey(headerTag, versionTag, Filename, ref errorText);
+            string keyTag = FileValidation.FileBytesReader.ReadVersion(headerTag, versionTag, Filename, ref errorText);
             if (!string.IsNullOrEmpty(errorText))
             {
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90556) + errorText, MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90590));
                 return;
             }
             long checkedLength = 0;
-            FileValidation.FileBytesReader.GetChecksum(headerTag, versionTag, keyTag, Filename, ref errorText, ref checkedLength);
+            FileValidation.FileBytesReader.ReadCalibrationId(headerTag, versionTag, keyTag, Filename, ref errorText, ref checkedLength);
             // Damage is checked even though the checksum call above may have set errorText; only
             // the boolean result decides here.
-            bool isDamaged = FileValidation.FileBytesReader.IsDamaged(headerTag, versionTag, Filename, ref errorText);
+            bool isDamaged = FileValidation.FileBytesReader.IsCorrupted(headerTag, versionTag, Filename, ref errorText);
             if (isDamaged)
             {
                 Interaction.MsgBox(StringDecoder.StringTable.Get(90606), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(90722));
                 return;
             }
             // A changed but undamaged dump is passed on for analysis only after the user confirms.
-            bool isUnchanged = FileValidation.FileBytesReader.IsUnchanged(headerTag, versionTag, Filename, isDamaged, ref errorText);
+            bool isUnchanged = FileValidation.FileBytesReader.HasPatchArea(headerTag, versionTag, Filename, isDamaged, ref errorText);
             if (!isUnchanged)
             {
                 if (Interaction.MsgBox(StringDecoder.StringTable.Get(90738), MsgBoxStyle.YesNo | MsgBoxStyle.Question, null) == MsgBoxResult.No)
@@ -343,7 +343,7 @@ namespace Lzard_TBX_NET40
             // Only the first ".bin" is removed, and the match is case-sensitive, so a name ending
             // in ".BIN" keeps its extension in the output name.
             string progname = Strings.Replace(Openfilename, ".bin", "", 1, -1, Constants.vbBinaryCompare);
-            File_Head = FileValidation.FileBytesReader.ReadBytes(Openfilename, 0, 1024);
+            File_Head = FileValidation.FileBytesReader.GetByteArrayFromFile(Openfilename, 0, 1024);
             // Byte 1 is read as the file count and byte 0 as the number of table entries, and the
             // loop below runs over byte 0.
             short num_of_files = File_Head[1];

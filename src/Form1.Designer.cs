@@ -13,7 +13,7 @@ namespace Lzard_TBX_NET40
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void DumpFlashToBinFile(object e, EventArgs o)
         {
-            SerialPort1.PortName = StringDecoder.StringTable.Decode(20844);
+            SerialPort1.PortName = StringDecoder.StringTable.Get(20844);
             SerialPort1.BaudRate = 115200;
             SerialPort1.WriteTimeout = 1000;
             SerialPort1.ReadTimeout = 2000;
@@ -33,10 +33,10 @@ namespace Lzard_TBX_NET40
             byte[] bytebuffer = new byte[bytecount + 1];
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(20856), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(20942));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(20856), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(20942));
                 return;
             }
-            o1 = new FileStream(Application.StartupPath + StringDecoder.StringTable.Decode(20958), FileMode.Create);
+            o1 = new FileStream(Application.StartupPath + StringDecoder.StringTable.Get(20958), FileMode.Create);
 
             for (page = 0; page <= blockcount - 1; page++)
             {
@@ -50,7 +50,7 @@ namespace Lzard_TBX_NET40
                 }
                 if (SPIF_READPAGE(page * bytecount, bytecount, ref bytebuffer, continued, false) != 0)
                 {
-                    Interaction.MsgBox(StringDecoder.StringTable.Decode(20978) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(21034));
+                    Interaction.MsgBox(StringDecoder.StringTable.Get(20978) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(21034));
                     break;
                 }
                 o1.Write(bytebuffer, 0, bytecount);
@@ -59,7 +59,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.Close();
 
             f = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(21050) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Decode(21094), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(21108));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(21050) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Get(21094), MsgBoxStyle.Information, StringDecoder.StringTable.Get(21108));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -71,7 +71,7 @@ namespace Lzard_TBX_NET40
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteFlashFromFile(object e, EventArgs o)
         {
-            OpenFileDialog1.Filter = StringDecoder.StringTable.Decode(21140);
+            OpenFileDialog1.Filter = StringDecoder.StringTable.Get(21140);
             OpenFileDialog1.FileName = "";
             DialogResult dr = OpenFileDialog1.ShowDialog();
             if (dr != DialogResult.OK)
@@ -79,7 +79,7 @@ namespace Lzard_TBX_NET40
                 return;
             }
             OpenFileDialog1.InitialDirectory = "";
-            SerialPort1.PortName = StringDecoder.StringTable.Decode(21230);
+            SerialPort1.PortName = StringDecoder.StringTable.Get(21230);
             SerialPort1.BaudRate = 115200;
             SerialPort1.WriteTimeout = 1000;
             SerialPort1.ReadTimeout = 2000;
@@ -100,7 +100,7 @@ namespace Lzard_TBX_NET40
 
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(21242), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(21328));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(21242), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(21328));
                 return;
             }
             o1 = new FileStream(OpenFileDialog1.FileName, FileMode.Open);
@@ -118,7 +118,7 @@ namespace Lzard_TBX_NET40
                 o1.Read(bytebuffer, 0, bytecount);
                 if (SPIF_WRITEPAGE(page * bytecount, bytecount, ref bytebuffer, continued) != 0)
                 {
-                    Interaction.MsgBox(StringDecoder.StringTable.Decode(21344) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(21400));
+                    Interaction.MsgBox(StringDecoder.StringTable.Get(21344) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(21400));
                     break;
                 }
             }
@@ -126,7 +126,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.Close();
 
             f = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(21416) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Decode(21460), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(21474));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(21416) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Get(21460), MsgBoxStyle.Information, StringDecoder.StringTable.Get(21474));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,7 +138,7 @@ namespace Lzard_TBX_NET40
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void BlockEraseClick(object e, EventArgs o)
         {
-            SerialPort1.PortName = StringDecoder.StringTable.Decode(21506);
+            SerialPort1.PortName = StringDecoder.StringTable.Get(21506);
             SerialPort1.BaudRate = 115200;
             SerialPort1.WriteTimeout = 1000;
             SerialPort1.ReadTimeout = 2000;
@@ -155,7 +155,7 @@ namespace Lzard_TBX_NET40
 
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(21518), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(21604));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(21518), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(21604));
                 return;
             }
 
@@ -171,14 +171,14 @@ namespace Lzard_TBX_NET40
                 }
                 if (SPIF_BSERASE(i * blocksize * 1024, blocksize, continued) != 0)
                 {
-                    Interaction.MsgBox(StringDecoder.StringTable.Decode(21620) + Conversion.Hex(i * blocksize * 1024), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(21676));
+                    Interaction.MsgBox(StringDecoder.StringTable.Get(21620) + Conversion.Hex(i * blocksize * 1024), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(21676));
                     break;
                 }
             }
 
             SerialPort1.Close();
             f = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(21692) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Decode(21736), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(21750));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(21692) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Get(21736), MsgBoxStyle.Information, StringDecoder.StringTable.Get(21750));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -189,7 +189,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.BaudRate = 115200;
             SerialPort1.WriteTimeout = 1000;
             SerialPort1.ReadTimeout = 5000;
-            OpenFileDialog1.Filter = StringDecoder.StringTable.Decode(21784);
+            OpenFileDialog1.Filter = StringDecoder.StringTable.Get(21784);
             OpenFileDialog1.FileName = "";
             DialogResult dr = OpenFileDialog1.ShowDialog();
             if (dr != DialogResult.OK)
@@ -200,12 +200,12 @@ namespace Lzard_TBX_NET40
 
             if (FileSystem.FileLen(OpenFileDialog1.FileName) / 1024.0 != 256.0)
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(21874), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(22012));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(21874), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(22012));
                 return;
             }
             if (FileValidation.FileBytesReader.IsInvalid(OpenFileDialog1.FileName))
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(22026), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(22294));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(22026), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(22294));
                 return;
             }
 
@@ -225,14 +225,14 @@ namespace Lzard_TBX_NET40
 
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(22308), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(22394));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(22308), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(22394));
                 return;
             }
             o1 = new FileStream(OpenFileDialog1.FileName, FileMode.Open);
             ProgressBar1.Maximum = blockcount - 1;
             ProgressBar1.Value = 0;
             ProgressBar1.Visible = true;
-            lblAction.Text = StringDecoder.StringTable.Decode(22410);
+            lblAction.Text = StringDecoder.StringTable.Get(22410);
             Enabled = false;
 
             for (i = 0; i <= blockcount - 1; i++)
@@ -245,7 +245,7 @@ namespace Lzard_TBX_NET40
 
                 if (liz_SERVEPAGE(bytecount, ref bytebuffer) != 0)
                 {
-                    Interaction.MsgBox(StringDecoder.StringTable.Decode(22428) + Conversion.Hex(i * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(22484));
+                    Interaction.MsgBox(StringDecoder.StringTable.Get(22428) + Conversion.Hex(i * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(22484));
                     failed = true;
                     break;
                 }
@@ -254,11 +254,11 @@ namespace Lzard_TBX_NET40
             }
             if (!failed)
             {
-                j = Convert.ToInt16(Interaction.GetSetting(StringDecoder.StringTable.Decode(22500), StringDecoder.StringTable.Decode(22518), StringDecoder.StringTable.Decode(22538), StringDecoder.StringTable.Decode(22566)));
-                i = Convert.ToInt16(Interaction.GetSetting(StringDecoder.StringTable.Decode(22572), StringDecoder.StringTable.Decode(22590), StringDecoder.StringTable.Decode(22610), StringDecoder.StringTable.Decode(22634)));
+                j = Convert.ToInt16(Interaction.GetSetting(StringDecoder.StringTable.Get(22500), StringDecoder.StringTable.Get(22518), StringDecoder.StringTable.Get(22538), StringDecoder.StringTable.Get(22566)));
+                i = Convert.ToInt16(Interaction.GetSetting(StringDecoder.StringTable.Get(22572), StringDecoder.StringTable.Get(22590), StringDecoder.StringTable.Get(22610), StringDecoder.StringTable.Get(22634)));
                 try
                 {
-                    Interaction.SaveSetting(StringDecoder.StringTable.Decode(22640), StringDecoder.StringTable.Decode(22658), StringDecoder.StringTable.Decode(22678), Conversions.ToString(i + 1));
+                    Interaction.SaveSetting(StringDecoder.StringTable.Get(22640), StringDecoder.StringTable.Get(22658), StringDecoder.StringTable.Get(22678), Conversions.ToString(i + 1));
                 }
                 catch (Exception ex)
                 {
@@ -267,14 +267,14 @@ namespace Lzard_TBX_NET40
 
             ProgressBar1.Value = 0;
             ProgressBar1.Visible = false;
-            lblAction.Text = StringDecoder.StringTable.Decode(22702);
+            lblAction.Text = StringDecoder.StringTable.Get(22702);
             Enabled = true;
 
             o1.Close();
             SerialPort1.Close();
 
             f = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(22714) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Decode(22758), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(22772));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(22714) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Get(22758), MsgBoxStyle.Information, StringDecoder.StringTable.Get(22772));
         }
 
         private static bool IsInsideFolder(string folder, string path)
@@ -310,9 +310,9 @@ namespace Lzard_TBX_NET40
             SerialPort1.ReadTimeout = 5000;
             SaveFileDialog1.CreatePrompt = true;
             SaveFileDialog1.OverwritePrompt = true;
-            SaveFileDialog1.FileName = StringDecoder.StringTable.Decode(22806);
-            SaveFileDialog1.DefaultExt = StringDecoder.StringTable.Decode(22822);
-            SaveFileDialog1.Filter = StringDecoder.StringTable.Decode(22832);
+            SaveFileDialog1.FileName = StringDecoder.StringTable.Get(22806);
+            SaveFileDialog1.DefaultExt = StringDecoder.StringTable.Get(22822);
+            SaveFileDialog1.Filter = StringDecoder.StringTable.Get(22832);
 
             short page;
             int blockcount, bytecount;
@@ -334,7 +334,7 @@ namespace Lzard_TBX_NET40
 
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(22882), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(22968));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(22882), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(22968));
                 return;
             }
             o1 = new FileStream(SaveFileDialog1.FileName, FileMode.Create);
@@ -347,7 +347,7 @@ namespace Lzard_TBX_NET40
                 }
                 if (liz_GETPAGE(bytecount, ref bytebuffer) != 0)
                 {
-                    Interaction.MsgBox(StringDecoder.StringTable.Decode(22984) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(23040));
+                    Interaction.MsgBox(StringDecoder.StringTable.Get(22984) + Conversion.Hex(page * bytecount), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(23040));
                     break;
                 }
                 o1.Write(bytebuffer, 0, bytecount);
@@ -356,13 +356,13 @@ namespace Lzard_TBX_NET40
             SerialPort1.Close();
 
             f = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(23056) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Decode(23100), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(23114));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(23056) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f)) + StringDecoder.StringTable.Get(23100), MsgBoxStyle.Information, StringDecoder.StringTable.Get(23114));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowLargeBmpFromFile(object e, EventArgs o)
         {
-            OpenFileDialog1.Filter = StringDecoder.StringTable.Decode(23146);
+            OpenFileDialog1.Filter = StringDecoder.StringTable.Get(23146);
             OpenFileDialog1.FileName = "";
             DialogResult dr = OpenFileDialog1.ShowDialog();
             if (dr != DialogResult.OK)
@@ -378,7 +378,7 @@ namespace Lzard_TBX_NET40
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowSmallBmpFromFile(object e, EventArgs o)
         {
-            OpenFileDialog1.Filter = StringDecoder.StringTable.Decode(23236);
+            OpenFileDialog1.Filter = StringDecoder.StringTable.Get(23236);
             OpenFileDialog1.FileName = "";
             DialogResult dr = OpenFileDialog1.ShowDialog();
             if (dr != DialogResult.OK)
@@ -395,10 +395,10 @@ namespace Lzard_TBX_NET40
         private void ShowSmallBmpFolder(object e, EventArgs o)
         {
             string kk;
-            for (kk = Microsoft.VisualBasic.FileSystem.Dir(StringDecoder.StringTable.Decode(23326), Microsoft.VisualBasic.FileAttribute.Archive); Operators.CompareString(kk, "", false) != 0; kk = Microsoft.VisualBasic.FileSystem.Dir())
+            for (kk = Microsoft.VisualBasic.FileSystem.Dir(StringDecoder.StringTable.Get(23326), Microsoft.VisualBasic.FileAttribute.Archive); Operators.CompareString(kk, "", false) != 0; kk = Microsoft.VisualBasic.FileSystem.Dir())
             {
-                cmd_OLED_SHOWBMP(StringDecoder.StringTable.Decode(23412) + kk, 16, 48, true);
-                if (Interaction.MsgBox(StringDecoder.StringTable.Decode(23498), MsgBoxStyle.OkCancel | MsgBoxStyle.Information, StringDecoder.StringTable.Decode(23548)) == MsgBoxResult.Cancel)
+                cmd_OLED_SHOWBMP(StringDecoder.StringTable.Get(23412) + kk, 16, 48, true);
+                if (Interaction.MsgBox(StringDecoder.StringTable.Get(23498), MsgBoxStyle.OkCancel | MsgBoxStyle.Information, StringDecoder.StringTable.Get(23548)) == MsgBoxResult.Cancel)
                 {
                     return;
                 }
@@ -409,10 +409,10 @@ namespace Lzard_TBX_NET40
         private void ShowLargeBmpFolder(object e, EventArgs o)
         {
             string kk;
-            for (kk = Microsoft.VisualBasic.FileSystem.Dir(StringDecoder.StringTable.Decode(23562), Microsoft.VisualBasic.FileAttribute.Archive); Operators.CompareString(kk, "", false) != 0; kk = Microsoft.VisualBasic.FileSystem.Dir())
+            for (kk = Microsoft.VisualBasic.FileSystem.Dir(StringDecoder.StringTable.Get(23562), Microsoft.VisualBasic.FileAttribute.Archive); Operators.CompareString(kk, "", false) != 0; kk = Microsoft.VisualBasic.FileSystem.Dir())
             {
-                cmd_OLED_SHOWBMP(StringDecoder.StringTable.Decode(23636) + kk, 24, 56, true);
-                if (Interaction.MsgBox(StringDecoder.StringTable.Decode(23710), MsgBoxStyle.OkCancel | MsgBoxStyle.Information, StringDecoder.StringTable.Decode(23760)) == MsgBoxResult.Cancel)
+                cmd_OLED_SHOWBMP(StringDecoder.StringTable.Get(23636) + kk, 24, 56, true);
+                if (Interaction.MsgBox(StringDecoder.StringTable.Get(23710), MsgBoxStyle.OkCancel | MsgBoxStyle.Information, StringDecoder.StringTable.Get(23760)) == MsgBoxResult.Cancel)
                 {
                     return;
                 }
@@ -451,9 +451,9 @@ namespace Lzard_TBX_NET40
             SerialPort1.ReadTimeout = 5000;
             SaveFileDialog1.CreatePrompt = true;
             SaveFileDialog1.OverwritePrompt = true;
-            SaveFileDialog1.FileName = StringDecoder.StringTable.Decode(23774);
-            SaveFileDialog1.DefaultExt = StringDecoder.StringTable.Decode(23796);
-            SaveFileDialog1.Filter = StringDecoder.StringTable.Decode(23806);
+            SaveFileDialog1.FileName = StringDecoder.StringTable.Get(23774);
+            SaveFileDialog1.DefaultExt = StringDecoder.StringTable.Get(23796);
+            SaveFileDialog1.Filter = StringDecoder.StringTable.Get(23806);
 
             DialogResult dr = SaveFileDialog1.ShowDialog();
             if (dr != DialogResult.OK)
@@ -462,11 +462,11 @@ namespace Lzard_TBX_NET40
             }
             if (!OpenPort())
             {
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(23856), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(23942));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(23856), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(23942));
                 return;
             }
 
-            tex = Strings.Replace(SaveFileDialog1.FileName, StringDecoder.StringTable.Decode(23958), StringDecoder.StringTable.Decode(23970), 1, -1, CompareMethod.Binary);
+            tex = Strings.Replace(SaveFileDialog1.FileName, StringDecoder.StringTable.Get(23958), StringDecoder.StringTable.Get(23970), 1, -1, CompareMethod.Binary);
             var s = DateAndTime.TimeOfDay;
 
             b0 = new byte[1025];
@@ -477,7 +477,7 @@ namespace Lzard_TBX_NET40
             if (liz_GETPAGE(1024, ref b0) != 0)
             {
                 i0.Close();
-                Interaction.MsgBox(StringDecoder.StringTable.Decode(23982) + Conversions.ToString(i), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(24072));
+                Interaction.MsgBox(StringDecoder.StringTable.Get(23982) + Conversions.ToString(i), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(24072));
             }
             else
             {
@@ -490,7 +490,7 @@ namespace Lzard_TBX_NET40
                     if (liz_GETPAGE(1024, ref b1) != 0)
                     {
                         i0.Close();
-                        Interaction.MsgBox(StringDecoder.StringTable.Decode(24088) + Conversions.ToString(i), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Decode(24148));
+                        Interaction.MsgBox(StringDecoder.StringTable.Get(24088) + Conversions.ToString(i), MsgBoxStyle.Exclamation, StringDecoder.StringTable.Get(24148));
                         failed = true;
                         break;
                     }
@@ -501,7 +501,7 @@ namespace Lzard_TBX_NET40
                 {
                     i0.Close();
 
-                    outmainname = Strings.Mid(tex, 1, Strings.InStrRev(tex, StringDecoder.StringTable.Decode(24164), -1, CompareMethod.Text));
+                    outmainname = Strings.Mid(tex, 1, Strings.InStrRev(tex, StringDecoder.StringTable.Get(24164), -1, CompareMethod.Text));
 
                     startp = 1024;
                     i0 = new System.IO.FileStream(tex, System.IO.FileMode.Open);
@@ -551,7 +551,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.Close();
 
             var f2 = DateAndTime.TimeOfDay;
-            Interaction.MsgBox(StringDecoder.StringTable.Decode(24170) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f2)) + StringDecoder.StringTable.Decode(24214), MsgBoxStyle.Information, StringDecoder.StringTable.Decode(24228));
+            Interaction.MsgBox(StringDecoder.StringTable.Get(24170) + Conversions.ToString(DateAndTime.DateDiff(DateInterval.Second, s, f2)) + StringDecoder.StringTable.Get(24214), MsgBoxStyle.Information, StringDecoder.StringTable.Get(24228));
         }
     }
 }

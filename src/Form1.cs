@@ -587,7 +587,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button19_Click);
+                EventHandler handler = new EventHandler(AnalyzeChangesClick);
                 if (_Button19 != null)
                 {
                     _Button19.Click -= handler;
@@ -610,7 +610,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button6_Click);
+                EventHandler handler = new EventHandler(DumpFlashToBinFile);
                 if (_Button6 != null)
                 {
                     _Button6.Click -= handler;
@@ -679,7 +679,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button22_Click);
+                EventHandler handler = new EventHandler(BrowseJobsFolder);
                 if (_Button22 != null)
                 {
                     _Button22.Click -= handler;
@@ -702,7 +702,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button23_Click);
+                EventHandler handler = new EventHandler(SaveLogPc35);
                 if (_Button23 != null)
                 {
                     _Button23.Click -= handler;
@@ -780,7 +780,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button24_Click);
+                EventHandler handler = new EventHandler(SaveLogPc36);
                 if (_Button24 != null)
                 {
                     _Button24.Click -= handler;
@@ -936,7 +936,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button25_Click);
+                EventHandler handler = new EventHandler(ListFolderEntries);
                 if (_Button25 != null)
                 {
                     _Button25.Click -= handler;
@@ -1037,7 +1037,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button26_Click);
+                EventHandler handler = new EventHandler(RunBuzzerTest);
                 if (_Button26 != null)
                 {
                     _Button26.Click -= handler;
@@ -1060,7 +1060,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button27_Click);
+                EventHandler handler = new EventHandler(StartMonitor);
                 if (_Button27 != null)
                 {
                     _Button27.Click -= handler;
@@ -1083,7 +1083,7 @@ namespace Lzard_TBX_NET40
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler handler = new EventHandler(Button28_Click);
+                EventHandler handler = new EventHandler(StopMonitor);
                 if (_Button28 != null)
                 {
                     _Button28.Click -= handler;

@@ -1,0 +1,32 @@
+// Stand-in for the program's hidden string table. The texts stay hidden: Get returns a marker
+// that names the id ("\" + id + "|*"), and decodes nothing. Under MONO_IOMAP=all the backslash
+// makes Application.StartupPath + marker a path beside the exe, and the "|" lets a file dialog
+// take a marker as its Filter. Ids that the code compares as one text share the marker of the
+// lowest id of their group; no other relation is known.
+namespace StringDecoder
+{
+    public static class StringTable
+    {
+        private static readonly int[][] SameText =
+        {
+            new[] { 82414, 83634, 84926, 86508, 90216 }, // header id
+            new[] { 82574, 83828, 85120, 86668, 90410 }, // variant
+            new[] { 85806, 85818 },
+            new[] { 85812, 85824 },
+            new[] { 86958, 86970 },
+            new[] { 86964, 86976 },
+        };
+
+        public static string Get(int id)
+        {
+            foreach (int[] group in SameText)
+            {
+                if (global::System.Array.IndexOf(group, id) >= 0)
+                {
+                    id = group[0];
+                }
+            }
+            return "\\" + id + "|*";
+        }
+    }
+}
