@@ -1,0 +1,24 @@
+#!/bin/sh
+# Starts the board stand-in (stubs/Board) and then the program against it, both in the folder
+# run/, which keeps the stand-in's SPI flash, console chip and display files between runs.
+set -e
+top=$(cd "$(dirname "$0")/.." && pwd)
+dotnet build "$top/stubs/Board" -nologo -v q >/dev/null
+dotnet build "$top/src" -nologo -v q >/dev/null
+exe=$top/src/bin/Debug/net48
+board=$top/stubs/Board/bin/Debug/net48
+mkdir -p "$top/run"
+cd "$top/run"
+[ -f chip.bin ] || mono "$board/Board.exe" --make-images . "$exe"
+# The upload job reads two counters from settings that the string table names; the program's first
+# start seeds them under their real names, so with the markers they are seeded here, with 0.
+for ids in "22500 22518 22538" "22572 22590 22610"; do
+    set -- $ids
+    settings="$HOME/.mono/registry/CurrentUser/software/vb and vba program settings/$1|*/$2|*"
+    mkdir -p "$settings"
+    [ -f "$settings/values.xml" ] || printf '<values>\n<value name="\\%s|*"\ntype="string">0</value>\n</values>\n' "$3" > "$settings/values.xml"
+done
+mono "$board/Board.exe" flash.bin chip.bin display.pbm &
+trap 'kill $!' EXIT
+sleep 2
+LD_PRELOAD=$board/libptyserial.so MONO_IOMAP=all mono "$exe/Lzard_TBX_NET40.exe"
