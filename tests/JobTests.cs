@@ -203,7 +203,7 @@ namespace Lzard_TBX_NET40.Tests
             byte[] flash = Pattern(Board.FlashSize, 6);
             using (Rig rig = new Rig(flash))
             {
-                rig.Click("btnDownload", rig.In("out.bin"), "Yes");
+                rig.Click("btnDownload", rig.In("out.bin"), "OK");
                 Assert.StartsWith("\\23056|*", rig.Messages.Last());
                 Assert.Equal(Slice(flash, 0, 262144), File.ReadAllBytes(rig.In("out.bin")));
             }
@@ -231,7 +231,7 @@ namespace Lzard_TBX_NET40.Tests
             SplitImage().CopyTo(flash, 0);
             using (Rig rig = new Rig(flash))
             {
-                rig.Click("btnExtract", rig.In("image.bin"), "Yes");
+                rig.Click("btnExtract", rig.In("image.bin"), "OK");
                 Assert.StartsWith("\\24170|*", rig.Messages.Last());
                 Assert.Equal(SplitImage(), File.ReadAllBytes(rig.In("image.bin")));
                 Assert.Equal(Slice(SplitImage(), 1024, 1500), File.ReadAllBytes(rig.In("one")));
@@ -262,7 +262,7 @@ namespace Lzard_TBX_NET40.Tests
             {
                 rig.WriteBesideExe(Images.ListFileName, Images.ListFile(Images.Make("1.00", "CAL-A", 2, true)));
                 rig.Get<CheckBox>("chkTurbo").Checked = true;
-                rig.Click("BtnHitRead", rig.In("backup.bin"), "Yes", "Yes");
+                rig.Click("BtnHitRead", rig.In("backup.bin"), "OK", "Yes");
                 Assert.Equal(chip, File.ReadAllBytes(rig.In("backup.bin")));
                 Assert.Equal("\\90738|*", rig.Messages.Last());
                 Assert.Equal("High Speed USB", rig.Get<ToolStripStatusLabel>("lblSpeedMode").Text);
@@ -361,9 +361,9 @@ namespace Lzard_TBX_NET40.Tests
             using (Rig rig = new Rig(flash))
             {
                 rig.Get<TextBox>("txbEV_SrcKey").Text = Key;
-                rig.Click("Button23", rig.In("boot.bin"), "Yes");
+                rig.Click("Button23", rig.In("boot.bin"), "OK");
                 Assert.Equal(Slice(flash, Board.LogAddress, 1008), File.ReadAllBytes(rig.In("boot.bin")));
-                rig.Click("Button24", rig.In("sens.bin"), "Yes");
+                rig.Click("Button24", rig.In("sens.bin"), "OK");
                 Assert.Equal(Slice(flash, Board.LogAddress + 1024, 1008), File.ReadAllBytes(rig.In("sens.bin")));
             }
         }

@@ -16,7 +16,7 @@ namespace Lzard_TBX_NET40.Tests
     /// The program's window, shown as a user starts it, against a board stand-in of its own, in a
     /// folder of its own that is the current folder. Its dialogs are answered from a queue: a
     /// message box takes "Yes", "No", "OK" or "Cancel" from its head (else OK, or No), a file or
-    /// folder dialog takes a path (else it is cancelled); a save dialog then asks Yes or No itself. Every message box's text is kept.
+    /// folder dialog takes a path (else it is cancelled); a save dialog then asks OK or Cancel itself. Every message box's text is kept.
     /// </summary>
     public sealed class Rig : IDisposable
     {

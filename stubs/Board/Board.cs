@@ -82,8 +82,9 @@ namespace BoardStandIn
             tcgetattr(master, termios);
             cfmakeraw(termios);
             tcsetattr(master, 0, termios);
+            // A link is one that an earlier stand-in left; a real adapter's port is a device.
             int n = 0;
-            while (File.Exists("/dev/ttyUSB" + n) || Directory.Exists("/dev/ttyUSB" + n))
+            while (File.Exists("/dev/ttyUSB" + n) && (File.GetAttributes("/dev/ttyUSB" + n) & FileAttributes.ReparsePoint) == 0)
             {
                 n++;
             }
