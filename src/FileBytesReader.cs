@@ -20,10 +20,10 @@ namespace FileValidation
     /// </summary>
     public static class FileBytesReader
     {
-        public const int ImageSize = 262144;
-        public const int SectorSize = 4096;
-        public const int HashStart = 0x5000;
-        public const int PatchArea = 0x3E000;
+        private const int ImageSize = 262144;
+        private const int SectorSize = 4096;
+        private const int HashStart = 0x5000;
+        private const int PatchArea = 0x3E000;
         private static readonly byte[] MapTag = { 77, 65, 80, 0 };
 
         public static string ReadHeaderId(string file, ref string err)

@@ -21,7 +21,7 @@ namespace BoardStandIn
         public const int LogAddress = 0xE0000;
         private const byte Ack = 6, Nak = 0x15, Stx = 2;
         /// <summary>The fixed port names that the program opens: COM22 and StringTable markers.</summary>
-        public static readonly string[] FixedPortNames = { "COM22", "\\18450|*", "\\20844|*", "\\21230|*", "\\21506|*" };
+        private static readonly string[] FixedPortNames = { "COM22", "\\18450|*", "\\20844|*", "\\21230|*", "\\21506|*" };
 
         private readonly string flashFile, chipFile, displayFile;
         private readonly byte[] flash, chip;
@@ -403,7 +403,7 @@ namespace BoardStandIn
             Write(result);
         }
 
-        public static byte Checksum(byte[] data, int count)
+        private static byte Checksum(byte[] data, int count)
         {
             int sum = 0;
             for (int i = 0; i < count; i++)

@@ -9,8 +9,8 @@ namespace BoardStandIn
 {
     public static class Images
     {
-        public const string HeaderId = "\\82414|*";
-        public const string Variant = "\\82574|*";
+        private const string HeaderId = "\\82414|*";
+        private const string Variant = "\\82574|*";
         public const string ListFileName = "85516|*";
 
         /// <summary>
