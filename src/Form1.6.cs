@@ -146,7 +146,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.ReadTimeout = 5000;
             if (!OpenPort())
             {
-                Interaction.MsgBox("Selected PORT cannot be accessed." + "\r\n" + "Please check USB plug", MsgBoxStyle.Exclamation, "Lizard.HIT");
+                Interaction.MsgBox("Selected PORT cannot be accessed." + "\r\n" + "Please check USB plug", MsgBoxStyle.Exclamation, "Error!");
                 return false;
             }
             return true;
@@ -256,16 +256,16 @@ namespace Lzard_TBX_NET40
                 SerialPort1.Write(new byte[] { 64, 85, 0x32, 64 }, 0, 4);
                 if (ReadUSARTw_to(ref array, 1, false))
                 {
-                    Interaction.MsgBox("Last operation result: 0x" + Conversion.Hex(array[0]), MsgBoxStyle.Information, "Lizard.HIT");
+                    Interaction.MsgBox("Last operation result: 0x" + Conversion.Hex(array[0]), MsgBoxStyle.Information, "Information");
                 }
                 else
                 {
-                    Interaction.MsgBox("Read from FT232 time out!", MsgBoxStyle.Information, "Error!");
+                    Interaction.MsgBox("Read from the port timed out!", MsgBoxStyle.Information, "Error!");
                 }
             }
             catch (TimeoutException)
             {
-                Interaction.MsgBox("Write to FT232 time out!", MsgBoxStyle.Information, "Error!");
+                Interaction.MsgBox("Write to the port timed out!", MsgBoxStyle.Information, "Error!");
             }
             PortClose();
         }
@@ -319,7 +319,7 @@ namespace Lzard_TBX_NET40
                 {
                     ProgressBar1.Visible = false;
                     lblAction.Text = "Send Error";
-                    Interaction.MsgBox("Error on sending sector " + Conversion.Hex(address) + ", code " + Conversions.ToString(result), MsgBoxStyle.Exclamation, "Lizard.HIT");
+                    Interaction.MsgBox("Error on sending sector " + Conversion.Hex(address) + ", code " + Conversions.ToString(result), MsgBoxStyle.Exclamation, "Error!");
                     PortClose();
                     return;
                 }
@@ -360,11 +360,11 @@ namespace Lzard_TBX_NET40
             PortClose();
             if (result != 0)
             {
-                Interaction.MsgBox("Error on erasing record " + Conversions.ToString(i) + ", code " + Conversions.ToString(result), MsgBoxStyle.Exclamation, "Lizard.HIT");
+                Interaction.MsgBox("Error on erasing record " + Conversions.ToString(i) + ", code " + Conversions.ToString(result), MsgBoxStyle.Exclamation, "Error!");
                 return;
             }
             entries[i].any_sector_valid = false;
-            Interaction.MsgBox("Record " + Conversions.ToString(i) + " erased", MsgBoxStyle.Information, "Lizard.HIT");
+            Interaction.MsgBox("Record " + Conversions.ToString(i) + " erased", MsgBoxStyle.Information, "Information");
         }
 
         /// <summary>Saves the selected record's data, in the order it has on the board, into the jobs folder.</summary>
@@ -383,7 +383,7 @@ namespace Lzard_TBX_NET40
                     stream.Write(part, 0, part.Length);
                 }
             }
-            Interaction.MsgBox("Record " + Conversions.ToString(i) + " saved to " + file, MsgBoxStyle.Information, "Lizard.HIT");
+            Interaction.MsgBox("Record " + Conversions.ToString(i) + " saved to " + file, MsgBoxStyle.Information, "Information");
         }
 
         // An image's 1024-byte head: byte 0 the number of entries, byte 1 the number of 1 KB blocks

@@ -89,7 +89,7 @@ namespace Lzard_TBX_NET40
             SerialPort1.DataReceived += PlayAlarmSound;
 
             SuspendLayout();
-            Text = "Lzard TBX";
+            Text = "Lzard_TBX_NET40";
             ClientSize = new Size(820, 560);
             Load += OnFormLoad;
             Load += OnFormLoadEmpty;

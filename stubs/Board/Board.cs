@@ -1,4 +1,4 @@
-// Stand-in for the board (an FT232 USB serial adapter in front of the board's controller), which
+// Stand-in for the board (a USB serial adapter in front of the board's controller), which
 // no machine here has. It plays the board on one end of a pseudo-terminal and links the other end
 // as /dev/ttyUSB<n> and under the fixed port names that the program opens. Its SPI flash and the
 // console's flash chip live in files, made erased when missing; what its display shows is
