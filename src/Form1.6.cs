@@ -243,7 +243,7 @@ namespace Lzard_TBX_NET40
             return (byte)(array[0] == 6 ? 0 : 136);
         }
 
-        /// <summary>Asks the board for the result of its last operation and shows it.</summary>
+        /// <summary>Asks the board for the result of its last operation (one byte back) and shows it.</summary>
         public void BatOperResult()
         {
             byte[] array = new byte[11];
@@ -251,21 +251,18 @@ namespace Lzard_TBX_NET40
             {
                 return;
             }
-            try
+            byte result = SendCommand(0x32, false, new byte[1]);
+            if (result == 0 && !ReadUSARTw_to(ref array, 1, false))
             {
-                SerialPort1.Write(new byte[] { 64, 85, 0x32, 64 }, 0, 4);
-                if (ReadUSARTw_to(ref array, 1, false))
-                {
-                    Interaction.MsgBox("Last operation result: 0x" + Conversion.Hex(array[0]), MsgBoxStyle.Information, "Information");
-                }
-                else
-                {
-                    Interaction.MsgBox("Read from the port timed out!", MsgBoxStyle.Information, "Error!");
-                }
+                result = 132;
             }
-            catch (TimeoutException)
+            if (result == 0)
             {
-                Interaction.MsgBox("Write to the port timed out!", MsgBoxStyle.Information, "Error!");
+                Interaction.MsgBox("Last operation result: 0x" + Conversion.Hex(array[0]), MsgBoxStyle.Information, "Information");
+            }
+            else
+            {
+                Interaction.MsgBox("Error on asking for the last result, code " + Conversions.ToString(result), MsgBoxStyle.Exclamation, "Error!");
             }
             PortClose();
         }

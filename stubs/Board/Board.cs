@@ -286,7 +286,11 @@ namespace BoardStandIn
                     }
                     return;
                 case 0x32:
-                    Write(lastResult);
+                    Write(Ack);
+                    if (Parameters(1, out p))
+                    {
+                        Write(lastResult);
+                    }
                     return;
             }
         }
