@@ -39,7 +39,7 @@ namespace BoardStandIn
         }
 
         /// <summary>Stores the hash of the code, 0x05000 to 0x3DFFF, at 0x40.</summary>
-        public static byte[] Seal(byte[] image)
+        private static byte[] Seal(byte[] image)
         {
             using (MD5 md5 = MD5.Create())
             {
