@@ -16,7 +16,8 @@ namespace FileValidation
     ///   0x04000  calibration id, 16 bytes of text; 0x04010 its number, 4 bytes
     ///   0x05000 to 0x3DFFF  the code; the map is the sector there that starts with "MAP\0"
     ///   0x3E000  patch area, erased (all 0xFF) when the image holds no patch
-    ///   0x3F000  the sector that is always written first
+    ///   0x3F000  the sector that is always written first; CompareSectors does not mark it, the
+    ///            analysis adds it
     /// </summary>
     public static class FileBytesReader
     {
@@ -24,6 +25,7 @@ namespace FileValidation
         private const int SectorSize = 4096;
         private const int HashStart = 0x5000;
         private const int PatchArea = 0x3E000;
+        private const int FirstWritten = 0x3F000;
         private static readonly byte[] MapTag = { 77, 65, 80, 0 };
 
         public static string ReadHeaderId(string file, ref string err)
@@ -125,15 +127,15 @@ namespace FileValidation
         }
 
         /// <summary>
-        /// The addresses of the 4 KB sectors whose bytes differ, in address order, and their count;
-        /// with patchFirst, the patch area's sector leads when it differs.
+        /// The addresses of the 4 KB sectors below 0x3F000 whose bytes differ, in address order, and
+        /// their count; with patchFirst, the patch area's sector leads when it differs.
         /// </summary>
         public static void CompareSectors(string fileA, string fileB, ref int[] marks, ref int count, bool patchFirst)
         {
             byte[] a = File.ReadAllBytes(fileA);
             byte[] b = File.ReadAllBytes(fileB);
             List<int> differ = new List<int>();
-            for (int sector = 0; sector < ImageSize; sector += SectorSize)
+            for (int sector = 0; sector < FirstWritten; sector += SectorSize)
             {
                 for (int i = sector; i < sector + SectorSize; i++)
                 {

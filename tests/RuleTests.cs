@@ -140,7 +140,9 @@ namespace Lzard_TBX_NET40.Tests
         public void CompareSectorsListsTheSectorsThatDiffer()
         {
             string a = Write(Images.Make("1.00", "CAL-A", 1, false));
-            string b = Write(Images.Make("1.00", "CAL-B", 3, true));
+            byte[] image = Images.Make("1.00", "CAL-B", 3, true);
+            image[0x3F000] ^= 1; // the analysis adds 0x3F000 itself
+            string b = Write(image);
             int[] marks = null;
             int count = 0;
             FileBytesReader.CompareSectors(a, b, ref marks, ref count, false);
