@@ -15,6 +15,12 @@ namespace StringDecoder
             new[] { 85812, 85824 },
             new[] { 86958, 86970 },
             new[] { 86964, 86976 },
+            new[] { 14248, 14314, 22500 }, // first upload counter: application, section, key
+            new[] { 14266, 14332, 22518 },
+            new[] { 14286, 14352, 22538 },
+            new[] { 14380, 14442, 22572, 22640 }, // second upload counter
+            new[] { 14398, 14460, 22590, 22658 },
+            new[] { 14418, 14480, 22610, 22678 },
         };
 
         public static string Get(int id)

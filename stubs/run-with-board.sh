@@ -10,14 +10,6 @@ board=$top/stubs/Board/bin/Debug/net48
 mkdir -p "$top/run"
 cd "$top/run"
 [ -f chip.bin ] || mono "$board/Board.exe" --make-images . "$exe"
-# The upload job reads two counters from settings that the string table names; the program's first
-# start seeds them under their real names, so with the markers they are seeded here, with 0.
-for ids in "22500 22518 22538" "22572 22590 22610"; do
-    set -- $ids
-    settings="$HOME/.mono/registry/CurrentUser/software/vb and vba program settings/$1|*/$2|*"
-    mkdir -p "$settings"
-    [ -f "$settings/values.xml" ] || printf '<values>\n<value name="\\%s|*"\ntype="string">0</value>\n</values>\n' "$3" > "$settings/values.xml"
-done
 mono "$board/Board.exe" flash.bin chip.bin display.pbm &
 trap 'kill $!' EXIT
 sleep 2

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using BoardStandIn;
+using Microsoft.VisualBasic;
 using Xunit;
 
 namespace Lzard_TBX_NET40.Tests
@@ -188,12 +189,15 @@ namespace Lzard_TBX_NET40.Tests
         {
             using (Rig rig = new Rig())
             {
-                Rig.SeedUploadCounters();
+                // The second counter, under the ids that the start seeds it.
+                int uploads = int.Parse(Interaction.GetSetting("\\14380|*", "\\14398|*", "\\14418|*"));
                 byte[] image = Images.Make("1.00", "CAL-A", 1, true);
                 File.WriteAllBytes(rig.In("fw.bin"), image);
                 rig.Click("btnUpload", rig.In("fw.bin"));
                 Assert.StartsWith("\\22714|*", rig.Messages.Last());
                 Assert.Equal(image, Slice(rig.Flash, 0, 262144));
+                Assert.True(rig.Form.Enabled);
+                Assert.Equal((uploads + 1).ToString(), Interaction.GetSetting("\\14380|*", "\\14398|*", "\\14418|*"));
             }
         }
 

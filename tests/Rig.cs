@@ -78,16 +78,6 @@ namespace Lzard_TBX_NET40.Tests
             Get<ToolStripStatusLabel>("ComPortLabel").Text = Port;
         }
 
-        /// <summary>
-        /// The upload job reads two counters from settings that the string table names; without
-        /// the hidden texts they are missing, and their default is a marker, not a number.
-        /// </summary>
-        public static void SeedUploadCounters()
-        {
-            Interaction.SaveSetting("\\22500|*", "\\22518|*", "\\22538|*", "0");
-            Interaction.SaveSetting("\\22572|*", "\\22590|*", "\\22610|*", "0");
-        }
-
         /// <summary>Writes a file that a job finds beside the exe; Dispose removes it.</summary>
         public void WriteBesideExe(string name, byte[] data)
         {
