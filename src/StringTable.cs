@@ -1,8 +1,8 @@
 // Stand-in for the program's hidden string table. The texts stay hidden: Get returns a marker
 // that names the id ("\" + id + "|*"), and decodes nothing. Under MONO_IOMAP=all the backslash
 // makes Application.StartupPath + marker a path beside the exe, and the "|" lets a file dialog
-// take a marker as its Filter. Ids that the code compares as one text share the marker of the
-// lowest id of their group; no other relation is known.
+// take a marker as its Filter. Ids that the code uses as one text (compared, or naming one
+// setting) share the marker of the lowest id of their group; no other relation is known.
 namespace StringDecoder
 {
     public static class StringTable
