@@ -38,7 +38,8 @@ namespace Lzard_TBX_NET40.Tests
             Folder = Path.Combine(Path.GetTempPath(), "rig" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
-            // Mono's file dialogs open in the folder that the last one left (~/.mono/mwf_config); from one that is gone, none closes.
+            // Mono's file dialogs open in the folder that the last one left (~/.mono/mwf_config);
+            // from one that is gone, none closes.
             typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", Folder });
             if (flash != null)
             {
